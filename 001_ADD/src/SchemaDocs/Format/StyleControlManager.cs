@@ -1,0 +1,218 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace ADD.SchemaDocs.Format
+{
+    public class StyleControlManager
+    {
+        /// <summary>
+        /// Parses a style text of '.'-separated segments in a fixed order: back colour, border,
+        /// font name and size, style flags, fore colour, alignment. Colour and font parts are split
+        /// on '|', and the first part of each segment starts with a six-character prefix that is
+        /// dropped. Null or empty text leaves the control untouched. Otherwise the same instance is
+        /// changed and returned.
+        /// </summary>
+        public static TextBox ApplyStyleTextBox(TextBox control, string styleControl)
+        {
+            if (!string.IsNullOrEmpty(styleControl))
+            {
+                TextBox textBox = control;
+                string[] split = styleControl.Split('.');
+                string[] color = split[0].Split('|');
+                // A first part shorter than six characters makes Remove throw. A component outside
+                // 0 to 255 makes FromArgb throw.
+                Color largeColorTextBox = Color.FromArgb(int.Parse(color[0].Remove(0, 6)),
+                                                         int.Parse(color[1]), int.Parse(color[2]));
+
+                string borderStyleTextBox = split[1].Remove(0, 6);
+                // Any text after the prefix turns the border on, whatever it says. Only an empty
+                // remainder gives no border.
+                BorderStyle bordeTipoTextBox = borderStyleTextBox.Length > 0 ? BorderStyle.FixedSingle : BorderStyle.None;
+
+
+                string[] colorForeColor = split[2].Split('|');
+                // int.Parse and float.Parse use the current culture. The size cannot contain '.',
+                // because that character already separates the segments.
+                Font fuenteTextBox = new Font(colorForeColor[0].Remove(0, 6), float.Parse(colorForeColor[1]));
+                string[] styleForeColor = split[4].Split('|');
+
+                // XOR toggles each flag. The base font here is regular, so each word found in the
+                // segment switches its style on.
+                if (split[3].Contains("Bold"))
+                {
+                    fuenteTextBox = new Font(fuenteTextBox, fuenteTextBox.Style ^ FontStyle.Bold);
+                }
+                if (split[3].Contains("Italic"))
+                {
+                    fuenteTextBox = new Font(fuenteTextBox, fuenteTextBox.Style ^ FontStyle.Italic);
+                }
+                if (split[3].Contains("Underline"))
+                {
+                    fuenteTextBox = new Font(fuenteTextBox, fuenteTextBox.Style ^ FontStyle.Underline);
+                }
+
+                textBox.BackColor = largeColorTextBox;
+                textBox.BorderStyle = bordeTipoTextBox;
+                textBox.Font = fuenteTextBox;
+                textBox.ForeColor = Color.FromArgb(int.Parse(styleForeColor[0].Remove(0, 6)),
+                                                   int.Parse(styleForeColor[1]), int.Parse(styleForeColor[2]));
+
+                if (split[5].All(char.IsDigit))
+                {
+                    textBox.Text.PadLeft(int.Parse(split[5].Remove(0, 6)));
+                }
+                else
+                {
+                    // The checks run in order, so when several words appear, Right beats Center
+                    // and Center beats Left.
+                    if (split[5].Contains("Left"))
+                    {
+                        textBox.TextAlign = HorizontalAlignment.Left;
+                    }
+                    if (split[5].Contains("Center"))
+                    {
+                        textBox.TextAlign = HorizontalAlignment.Center;
+                    }
+                    if (split[5].Contains("Right"))
+                    {
+                        textBox.TextAlign = HorizontalAlignment.Right;
+                    }
+                }
+                return textBox;
+            }
+            else
+            {
+                return control;
+            }
+        }
+
+        #region Aplicar estilos a los controles
+
+        /// <summary>
+        /// Aplica los estilos a el control Panel
+        /// </summary>
+        /// <param name="control">Control sobre el cual se modificara el control</param>
+        /// <param name="styleControl">Metadata de estilos</param>
+        /// <returns>Control con mofidicaciones de estilo</returns>
+        public static Panel ApplyStylePanel(Panel control, String styleControl)
+        {
+            if (!String.IsNullOrEmpty(styleControl))
+            {
+                Panel panel = control;
+                String[] split = styleControl.Split('.');
+                String[] color = split[0].Split('|');
+                Color largeColorTextBox = Color.FromArgb(int.Parse(color[0].Remove(0, 6)),
+                                                         int.Parse(color[1]), int.Parse(color[2]));
+
+                String bordeStylePanel = split[1].Remove(0, 6);
+                BorderStyle bordeTipoTextBox = bordeStylePanel.Length > 0 ? BorderStyle.FixedSingle : BorderStyle.None;
+
+                panel.BackColor = largeColorTextBox;
+                panel.BorderStyle = bordeTipoTextBox;
+                return panel;
+            }
+            else
+            {
+                return control;
+            }
+        }
+
+        /// <summary>
+        /// Aplica los estilos a el control TableLayoutPanel
+        /// </summary>
+        /// <param name="control">Control sobre el cual se modificara el control</param>
+        /// <param name="styleControl">Metadata de estilos</param>
+        /// <returns>Control con mofidicaciones de estilo</returns>
+        public static TableLayoutPanel ApplyStyleContainer(TableLayoutPanel control, String styleControl)
+        {
+            if (!String.IsNullOrEmpty(styleControl))
+            {
+                TableLayoutPanel panel = control;
+                String[] split = styleControl.Split('.');
+                String[] color = split[0].Split('|');
+                Color largeColorTextBox = Color.FromArgb(int.Parse(color[0].Remove(0, 6)),
+                                                         int.Parse(color[1]), int.Parse(color[2]));
+
+                String borderStyleTextBox = split[1].Remove(0, 6);
+                BorderStyle bordeTipoTextBox = borderStyleTextBox.Length > 0 ? BorderStyle.FixedSingle : BorderStyle.None;
+
+                panel.BackColor = largeColorTextBox;
+                panel.BorderStyle = bordeTipoTextBox;
+                return panel;
+            }
+            else
+            {
+                return control;
+            }
+        }
+
+        /// <summary>
+        /// Aplica los estilos hacia la columna de grid
+        /// </summary>
+        /// <param name="styleControl">Formato del campo</param>
+        /// <returns>Metadata que detalla el estilo completo</returns>
+        public static DataGridViewCellStyle ApplyStyleGridColumn(String styleControl)
+        {
+            // Null or empty style text returns a style with nothing set.
+            DataGridViewCellStyle columnStyle = new DataGridViewCellStyle();
+
+            if (!String.IsNullOrEmpty(styleControl))
+            {
+                String[] split = styleControl.Split('.');
+                String[] color = split[0].Split('|');
+                int red = int.Parse(color[0].Remove(0, 6));
+                int green = int.Parse(color[1]);
+                int blue = int.Parse(color[2]);
+
+                String estilobordeCelda = split[1].Remove(0, 6);
+
+                String[] colorForeColor = split[2].Split('|');
+                // The cell font starts bold, so a Bold flag in the style text clears it through
+                // the XOR.
+                Font fuenteCelda = new Font(colorForeColor[0].Remove(0, 6), float.Parse(colorForeColor[1]), FontStyle.Bold, GraphicsUnit.Point, 0);
+                String[] estiloLetra = split[4].Split('|');
+
+                if (split[3].Contains("Bold"))
+                {
+                    fuenteCelda = new Font(fuenteCelda, fuenteCelda.Style ^ FontStyle.Bold);
+                }
+                if (split[3].Contains("Italic"))
+                {
+                    fuenteCelda = new Font(fuenteCelda, fuenteCelda.Style ^ FontStyle.Italic);
+                }
+                if (split[3].Contains("Underline"))
+                {
+                    fuenteCelda = new Font(fuenteCelda, fuenteCelda.Style ^ FontStyle.Underline);
+                }
+
+                columnStyle.BackColor = Color.FromArgb(214, 234, 248);
+                columnStyle.Font = fuenteCelda;
+                // The byte casts wrap instead of throwing. For example, 300 becomes 44.
+                columnStyle.ForeColor = Color.FromArgb((byte)int.Parse(estiloLetra[0].Remove(0, 6)),
+                                                       (byte)int.Parse(estiloLetra[1]), (byte)int.Parse(estiloLetra[2]));
+
+                // Alignment text made only of digits leaves the alignment unset.
+                if (!split[5].All(char.IsDigit))
+                {
+                    if (split[5].Contains("Left"))
+                    {
+                        columnStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
+                    }
+                    if (split[5].Contains("Center"))
+                    {
+                        columnStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+                    }
+                    if (split[5].Contains("Right"))
+                    {
+                        columnStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+                    }
+                }
+            }
+            return columnStyle;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.6.81.0")]
+[System.SerializableAttribute()]
+[System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true,
+    Namespace = "http://www.sat.gob.mx/cfd/3")]
+public enum ComprobanteImpuestosRetencionImpuesto
+{
+    ISR,
+    IVA,
+}
