@@ -179,7 +179,7 @@ namespace SdkHojaElectronica
             {
                 int TAMANO_BUFFER = Int32.Parse(reader["tamano"].ToString());
                 byte[] buffer = new byte[TAMANO_BUFFER];
-                long bytesDisponibles = this.reader.GetBytes(1, 0, buffer, 0, TAMANO_BUFFER); 
+                long bytesDisponibles = this.reader.GetBytes(reader.GetOrdinal(aNombreColumna), 0, buffer, 0, TAMANO_BUFFER); 
                 return buffer;
             }
             catch (Exception)

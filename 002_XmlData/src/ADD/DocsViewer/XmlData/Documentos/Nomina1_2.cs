@@ -1,20 +1,21 @@
 using System.Collections.Generic;
+using ADD.SchemaDocs.Generico;
 
 namespace ADD.DocsViewer.XmlData.Documentos
 {
     public class Nomina1_2
     {
-        private List<Attributes> _attributes;
+        private List<AttributeMap> _attributes;
 
         /// <summary>
         /// The list is created here, so Atributos starts empty rather than null.
         /// </summary>
         public Nomina1_2()
         {
-            _attributes = new List<Attributes>();
+            _attributes = new List<AttributeMap>();
         }
 
-        public List<Attributes> Atributos
+        public List<AttributeMap> Atributos
         {
             get { return _attributes; }
             set { _attributes = value; }
