@@ -163,7 +163,9 @@ namespace SdkHojaElectronica
             lDocNuevo.SaveAs(lNomDoc);
             lDocNuevo.Close(gMissing, gMissing, gMissing);
 
-            lEmpleado.nombreDoc = Path.GetFileName(lNomDoc);
+            // The name after the folder: under Mono, Path.GetFileName does not split at the backslashes
+            // that the folder is joined with.
+            lEmpleado.nombreDoc = lNomDoc.Substring(gPathContratos.ToString().Length);
             gAvance.Avanza();
           }
           catch (Exception)
