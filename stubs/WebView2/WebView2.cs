@@ -156,7 +156,7 @@ namespace Microsoft.Web.WebView2.WinForms
         private static string PlainText(string html)
         {
             string text = Regex.Replace(html, "<(script|style)[^>]*>.*?</\\1>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
-            text = Regex.Replace(text, "<(br|/p|/li|/h\\d|/div|/tr)[^>]*>", "\r\n", RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, "<(br|/p|/li|/h\\d|/div|/tr|/title)[^>]*>", "\r\n", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, "<[^>]+>", "");
             text = Regex.Replace(WebUtility.HtmlDecode(text), "[ \\t]+", " ");
             return Regex.Replace(text, "(\\s*\\r?\\n)+", "\r\n").Trim();
