@@ -42,8 +42,8 @@ namespace Tests
             Assert.Equal(2, typed.Count);
             Assert.Same(FileToTreeDataMap.LConceptos, FileToTreeDataMap.LConceptosMap[file]);
             Assert.Equal("Asesoría contable", typed[0].Descripcion);
-            Assert.Equal("160.00", typed[0].LTranslados.Single().Importe);
-            Assert.Equal("001", typed[0].LRetenciones.Single().Impuesto);
+            Assert.Equal(new[] { "160.00", "80.00" }, typed[0].LTranslados.Select(t => t.Importe));
+            Assert.Equal(new[] { "001", "002" }, typed[0].LRetenciones.Select(r => r.Impuesto));
             Assert.Empty(typed[1].LTranslados);
 
             FileToTreeDataMap.CleanDataMap();
