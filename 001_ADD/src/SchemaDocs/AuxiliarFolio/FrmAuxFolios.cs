@@ -275,6 +275,13 @@ namespace ADD.SchemaDocs.AuxiliarFolio
         {
             // A bare file name is opened through its shell association, so the program registered
             // for .xml files is what shows it.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                // Mono's shell execute finds xdg-open but then gives up (Mono 6.8), so the desktop's
+                // association is asked for directly.
+                Process.Start("xdg-open", "\"" + aFilePath + "\"");
+                return;
+            }
             new Process { StartInfo = { FileName = aFilePath } }.Start();
         }
 
