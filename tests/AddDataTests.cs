@@ -36,10 +36,10 @@ namespace Tests
 
             var conceptos = FileToTreeDataMap.MapGrids.Single(g => g.Key == "Conceptos.Concepto").Value;
             Assert.Equal("500.00", conceptos.Single(v => v.Row == 2 && v.Key == "Conceptos.Concepto.Importe").Value);
-            Assert.Equal(new[] { 1, 2 }, conceptos.Select(v => v.Row).Distinct());
+            Assert.Equal(new[] { 1, 2, 3, 4 }, conceptos.Select(v => v.Row).Distinct());
 
             var typed = FileToTreeDataMap.LConceptos.LConceptos;
-            Assert.Equal(2, typed.Count);
+            Assert.Equal(4, typed.Count);
             Assert.Same(FileToTreeDataMap.LConceptos, FileToTreeDataMap.LConceptosMap[file]);
             Assert.Equal("Asesoría contable", typed[0].Descripcion);
             Assert.Equal(new[] { "160.00", "80.00" }, typed[0].LTranslados.Select(t => t.Importe));

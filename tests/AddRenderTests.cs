@@ -152,11 +152,17 @@ namespace Tests
             Panel panel = Render(1, Grids, conceptos: FileToTreeDataMap.LConceptos);
 
             List<string[]> rows = Rows(panel, 11);
-            Assert.Equal(3, rows.Count);
+            Assert.Equal(7, rows.Count);
             Assert.Equal(new[] { "84111506", "Asesoría contable", "$1,000.00", "02 Sí objeto de impuesto.", "002 IVA", "$1,000.00", "0.160000", "$160.00",
                 "001 ISR", "$100.00", "$1,000.00", "0.100000", "" }, rows[0]);
             Assert.Equal(new[] { "", "", "", "", "003 IEPS", "$1,000.00", "0.080000", "$80.00", "002 IVA", "$106.67", "$1,000.00", "0.106667", "" }, rows[1]);
             Assert.Equal(new[] { "84111507", "Declaración anual", "$500.00", "01 No objeto de impuesto." }, rows[2].Take(4));
+            // Two transfers and no withholding, then two transfers and one withholding.
+            Assert.Equal(new[] { "84111508", "Cálculo de nómina", "$800.00", "02 Sí objeto de impuesto.", "002 IVA", "$800.00", "0.160000", "$128.00",
+                "", "", "", "", "" }, rows[3]);
+            Assert.Equal(new[] { "", "", "", "", "003 IEPS", "$800.00", "0.080000", "$64.00", "", "", "", "", "" }, rows[4]);
+            Assert.Equal(new[] { "002 IVA", "$500.00", "0.160000", "$80.00", "001 ISR", "$6.25", "$500.00", "0.012500", "" }, rows[5].Skip(4));
+            Assert.Equal(new[] { "", "", "", "", "003 IEPS", "$500.00", "0.080000", "$40.00", "", "", "", "", "" }, rows[6]);
             Assert.Equal(19 * 5, panel.Height);
         }
 

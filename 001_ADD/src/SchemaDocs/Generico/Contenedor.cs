@@ -751,7 +751,7 @@ namespace ADD.SchemaDocs.Generico
                                 }
 
                                 i = 0;
-                                printOnDataGrid = false;
+                                bool printTraslados = printOnDataGrid;
                                 foreach (ADD.DocsViewer.XmlData.Factura33.RetencionesConcepto r in concepto.LRetenciones)
                                 {
                                     string[] retData = new string[4];
@@ -819,10 +819,10 @@ namespace ADD.SchemaDocs.Generico
 
                                 cgrid.Rows.Add(valoresDoc.ToArray());
 
-                                // Sub-rows are printed only when the last attribute in the last
-                                // tax loop set printOnDataGrid, and only when at least one tax
-                                // exists.
-                                if (printOnDataGrid && i > 0 && subPartida.Count > 0)
+                                // Sub-rows are printed when the last attribute in either tax
+                                // loop set printOnDataGrid for that loop's later taxes, and only
+                                // when there are sub-rows.
+                                if ((printOnDataGrid || printTraslados) && subPartida.Count > 0)
                                 {
                                     foreach (List<string> s in subPartida)
                                     {
