@@ -65,9 +65,9 @@ namespace Tests
             return plantilla;
         }
 
-        private string Contrato(string nombre)
+        private string Contrato(string nombre, string extension = ".doc")
         {
-            return File.ReadAllText(_datos + @"\empresa7\Contratos\Contrato " + nombre + ".doc");
+            return File.ReadAllText(_datos + @"\empresa7\Contratos\Contrato " + nombre + extension);
         }
 
         /// <summary>Answers the next message box as a user would, and gives its text.</summary>
@@ -109,6 +109,13 @@ namespace Tests
                 + "\nOtro: <EMPLEADOS_Desconocido>\nFirma: Laura Gómez Ríos\n", Contrato("Laura Gómez Ríos"));
             Assert.True(_funciones.Length > 255);
             Assert.StartsWith("Contrato de Pedro Salas Vega, sexo Masculino, puesto Contador general.\nFunciones: Cobranza.\n", Contrato("Pedro Salas Vega"));
+
+            // A .dotx template gives .docx contracts; an employee with no row keeps none of the values of the one before.
+            string dotx = Path.ChangeExtension(plantilla, ".dotx");
+            File.Copy(plantilla, dotx);
+            Imprime(dotx, 11, 12);
+            Assert.StartsWith("Contrato de Pedro Salas Vega, sexo Masculino", Contrato("Pedro Salas Vega", ".docx"));
+            Assert.Equal("Contrato de , sexo , puesto .\nFunciones: \nOtro: <EMPLEADOS_Desconocido>\nFirma: \n", Contrato("", ".docx"));
         }
 
         [Fact]

@@ -28,7 +28,7 @@ namespace SdkHojaElectronica
         [DispId(4)]
         string servidor { set; get; }
 
-        [DispId(2)]
+        [DispId(5)]
         void setEmpresaServidorUsuario(string aNombreBD, string aNombreUsuario, string aPassword, string aServidor);
     }
 }

@@ -117,6 +117,7 @@ namespace SdkHojaElectronica
 				// regresa el resultado de la consulta aQuery
 				SqlCommand comando = new SqlCommand (aQuery, conexion);
 				SqlDataReader reader = comando.ExecuteReader ();
+				comando.Dispose ();
 				return reader;
 			}
 		}
@@ -167,9 +168,9 @@ namespace SdkHojaElectronica
             {
                 return reader[aNombreColumna].ToString();
             }
-            catch(Exception exc)
+            catch(Exception)
             {
-                return exc.Message;
+                return null;
             }
             
         }
@@ -193,9 +194,9 @@ namespace SdkHojaElectronica
             {
                 return reader.GetValue(aColumna).ToString();
             }
-            catch (Exception exc)
+            catch (Exception)
             {
-                return exc.Message;
+                return null;
             }
 		}
 
@@ -349,6 +350,7 @@ namespace SdkHojaElectronica
 					rk64 = Registry.LocalMachine.OpenSubKey("Software\\WOW6432Node\\" + "Computación en Acción, SA CV" + "\\" + "CONTPAQ I NÓMINAS");
 				}
 				object direct = rk64.GetValue("DirectorioDatosSQL");
+				rk64.Close();
 				streamReader = new StreamReader(direct + @"\" + "CONTPAQiNOMINAS.properties");
 				string line = "start";
 				while (line != null)
@@ -532,7 +534,7 @@ namespace SdkHojaElectronica
 				lblContador.Text = "";
 				if(aOscilar)
 				{
-					AsignaValorMaximo(100);
+					pgrBarAvance.Maximum = 100;
 					pgrBarAvance.Style = ProgressBarStyle.Marquee;
 					pgrBarAvance.MarqueeAnimationSpeed = 25;
 				}

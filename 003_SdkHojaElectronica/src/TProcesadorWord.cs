@@ -99,7 +99,7 @@ namespace SdkHojaElectronica
         gNombrePlantilla = aFormato;
         // A .dotx template produces .docx files, and any other template produces the legacy .doc
         // format.
-        gExt = Path.GetExtension(lDoc.FullName).ToLower() == ".dotx" ? "docx" : "doc";
+        gExt = Path.GetExtension(aFormato).ToLower() == ".dotx" ? "docx" : "doc";
         string lNomDoc = "";
 
         //Código para que se guarden los Documentos en la carpeta Datos del Sql dentro de Contratos
@@ -117,6 +117,9 @@ namespace SdkHojaElectronica
           catch (Exception)
           {
             MessageBox.Show("Para poder utilizar la impresión de contratos, asegurese de que exista el directorio " + gPathContratos.ToString());
+            gAvance.CierraDialogoAvance();
+            lDoc.Application.Quit(gMissing, gMissing, gMissing);
+            lDocApl.Quit(gMissing, gMissing, gMissing);
             return;
           }
         }
@@ -134,8 +137,8 @@ namespace SdkHojaElectronica
             gAvance.ActualizaInformacion("Obteniendo información del empleado...");
 
             // Each employee gets a copy of the query with the :idEmpleado placeholder replaced by
-            // that employee's number. The shared tag list is then overwritten with that employee's
-            // values. Tags that produce no column keep the value they had before.
+            // that employee's number. The shared tag list is emptied and then filled with that
+            // employee's values, so no value carries over from the employee before.
             ConsultaEtiquetas(ref lEtiquetas, lQuery.Replace(":idEmpleado", lEmpleado.idEmpleado.ToString()));
 
             // Every contract is a fresh document built from the template in the hidden Word
@@ -212,7 +215,7 @@ namespace SdkHojaElectronica
 
     private Document AbrirArchivo(string aNombreArchivo)
     {
-      Microsoft.Office.Interop.Word.Application lDocApl;
+      Microsoft.Office.Interop.Word.Application lDocApl = null;
       Document lDoc;
 
       if (!File.Exists(aNombreArchivo))
@@ -232,6 +235,8 @@ namespace SdkHojaElectronica
         catch (Exception)
         {
           MessageBox.Show(GetFormParaMessageOnTop(), "No fue posible abrir el archivo " + aNombreArchivo, BRITEVEX_NOMINAS);
+          if (lDocApl != null)
+            lDocApl.Quit(gMissing, gMissing, gMissing);
           return null;
         }
       }
@@ -503,6 +508,7 @@ namespace SdkHojaElectronica
       DataRow[] lDatFiltradosDic = null;
       DataRow lDatFila = null;
 
+      aEtiquetas.ForEach(lEtiLimpia => lEtiLimpia.Valor_BDD = "");
       try
       {
         lDatos = EjecutaQuery(aQuery);
@@ -618,6 +624,7 @@ namespace SdkHojaElectronica
         }
         catch (Exception)
         {
+          gAvance.MuestraError("Error al reemplazar la etiqueta " + lEti.Etiqueta_Usuario + ".");
         }
       }
       aDocWord.Application.ScreenUpdating = true;

@@ -45,16 +45,19 @@ namespace Microsoft.Office.Interop.Word
     public class Documents
     {
         private readonly Application _application;
+        private int _added;
 
         internal Documents(Application application)
         {
             _application = application;
         }
 
-        /// <summary>A new document holding the template file's text.</summary>
+        /// <summary>A new document holding the template file's text; unsaved, it has a name without extension.</summary>
         public Document Add(ref object Template, ref object NewTemplate, ref object DocumentType, ref object Visible)
         {
-            return Open(Template);
+            Document document = Open(Template);
+            document.FullName = "Documento" + (++_added);
+            return document;
         }
 
         public Document Open(object FileName)
@@ -74,7 +77,7 @@ namespace Microsoft.Office.Interop.Word
         }
 
         public Application Application { get; private set; }
-        public string FullName { get; private set; }
+        public string FullName { get; internal set; }
         public Range Content { get; private set; }
 
         public void SaveAs(object FileName)
