@@ -49,6 +49,11 @@ namespace Tests
             FileToTreeDataMap.CleanDataMap();
             Assert.Empty(FileToTreeDataMap.MapResult);
             Assert.Empty(FileToTreeDataMap.MapGrids);
+
+            // The same file again: its typed conceptos replace the ones of the first load.
+            FileToTreeDataMap.LoadXmlFileInTreeView(file);
+            Assert.Same(FileToTreeDataMap.LConceptos, FileToTreeDataMap.LConceptosMap[file]);
+            Assert.NotSame(typed, FileToTreeDataMap.LConceptos.LConceptos);
         }
 
         [Fact]

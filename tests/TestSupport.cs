@@ -48,8 +48,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// A copy of a file of tests/Data under a name of its own, since LConceptosMap keeps one entry
-        /// per file name for the whole process.
+        /// A copy of a file of tests/Data under a name of its own, so that no test finds the
+        /// LConceptosMap entry that another left for the same file.
         /// </summary>
         public static string DataFile(string name)
         {

@@ -376,9 +376,9 @@ namespace ADD.DocsViewer.XmlData
                         // of the last one processed.
                         _conceptosDocsXML33 = new Factura33.Conceptos();
                         LoadListXML33Doc(treeNode);
-                        // Dictionary.Add throws when FileName is already present. CleanDataMap
-                        // does not empty this map, so entries stay across loads.
-                        _conceptosMap.Add(FileName, _conceptosDocsXML33);
+                        // CleanDataMap does not empty this map, so entries stay across loads; a
+                        // file loaded again replaces its entry.
+                        _conceptosMap[FileName] = _conceptosDocsXML33;
                     }
                 }
             }
