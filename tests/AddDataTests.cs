@@ -88,7 +88,7 @@ namespace Tests
         }
 
         private const string Config = @"{
-  ""tipodocumento"": ""Factura40"", ""titulo"": ""Factura"",
+  ""tipodocumento"": ""Factura40"", ""titulo"": ""Factura electrónica"",
   ""vcontenedores"": [ { ""id"": 1, ""titulo"": ""Datos"", ""visible"": true, ""tamano"": 100, ""orden"": 1 } ],
   ""hcontenedores"": [ { ""id"": 10, ""padreid"": 1, ""tipo"": ""grid|4"", ""tamano"": 50.5 } ],
   ""datos"": [ { ""padreid"": 10, ""label"": ""Total:"", ""atributo"": ""Comprobante.Total"", ""key"": ""xml"", ""format"": ""moneda"", ""order"": 2,
@@ -109,6 +109,7 @@ namespace Tests
             foreach (var config in new[] { fromText, fromStream })
             {
                 Assert.Equal("Factura40", config.TipoDocumento);
+                Assert.Equal("Factura electrónica", config.Titulo);
                 Assert.Equal(1, config.VContenedor.Single().Orden);
                 Assert.Equal(50.5f, config.HContenedor.Single().Tamano);
                 Assert.Equal("grid|4", config.HContenedor.Single().Tipo);

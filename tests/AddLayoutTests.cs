@@ -21,7 +21,7 @@ namespace Tests
         {
             var loader = new ConfigLoader();
             loader.LoadConfig(@"{
-  ""vcontenedores"": [ { ""id"": 1, ""orden"": 1 }, { ""id"": 2, ""orden"": 2 } ],
+  ""vcontenedores"": [ { ""id"": 1, ""orden"": 1 }, { ""id"": 5, ""orden"": 2 }, { ""id"": 6, ""orden"": 2 }, { ""id"": 2, ""orden"": 3 } ],
   ""hcontenedores"": [ { ""id"": 10, ""padreid"": 1, ""tamano"": 70 }, { ""id"": 11, ""padreid"": 1, ""tamano"": 30 }, { ""id"": 20, ""padreid"": 2, ""tamano"": 100 } ],
   ""datos"": [ { ""padreid"": 10, ""label"": ""a"" }, { ""padreid"": 10, ""label"": ""b"" }, { ""padreid"": 10, ""label"": ""c"" },
                { ""padreid"": 11, ""label"": ""d"" }, { ""padreid"": 20, ""label"": ""e"" } ] }");
@@ -31,7 +31,9 @@ namespace Tests
             Contenedor.ConfigureVContainers(out principal, config);
 
             Assert.Equal("VC1", principal.GetControlFromPosition(0, 0).Name);
+            // Containers that share an Orden take no row, and the next one takes the row after.
             Assert.Equal("VC2", principal.GetControlFromPosition(0, 1).Name);
+            Assert.Equal(2, principal.Controls.Count);
             Assert.Equal(new[] { 60f, 20f }, principal.RowStyles.Cast<RowStyle>().Select(r => r.Height));
 
             var maps = new List<AttributeMap>

@@ -126,22 +126,29 @@ namespace Tests
         {
             Map("factura40.xml");
             SchemaConfig config = Config(@"{
-  ""vcontenedores"": [ { ""id"": 5, ""titulo"": ""Emisor"", ""orden"": 2, ""tamano"": 60 }, { ""id"": 6, ""titulo"": ""Receptor"", ""orden"": 2, ""tamano"": 40 } ],
-  ""hcontenedores"": [ { ""id"": 20, ""padreid"": 2, ""tamano"": 100, ""tipo"": ""dato"" } ],
+  ""vcontenedores"": [ { ""id"": 5, ""titulo"": ""Emisor"", ""orden"": 2, ""tamano"": 60, ""etiqueta"": ""true"" }, { ""id"": 6, ""titulo"": ""Receptor"", ""orden"": 2, ""tamano"": 40 } ],
+  ""hcontenedores"": [ { ""id"": 20, ""padreid"": 5, ""tamano"": 70, ""tipo"": ""dato"" }, { ""id"": 21, ""padreid"": 5, ""tamano"": 30, ""tipo"": ""dato"" },
+                       { ""id"": 30, ""padreid"": 6, ""tamano"": 100, ""tipo"": ""dato"" } ],
   ""datos"": [ { ""padreid"": 20, ""label"": ""RFC emisor:"", ""atributo"": ""Comprobante.Emisor.Rfc"", ""key"": ""xml"", ""visible"": true },
-               { ""padreid"": 20, ""label"": ""RFC receptor:"", ""atributo"": ""Comprobante.Receptor.Rfc"", ""key"": ""xml"", ""visible"": true } ] }");
+               { ""padreid"": 21, ""label"": ""Régimen:"", ""atributo"": ""Comprobante.Emisor.RegimenFiscal"", ""key"": ""xml"", ""visible"": true },
+               { ""padreid"": 30, ""label"": ""RFC receptor:"", ""atributo"": ""Comprobante.Receptor.Rfc"", ""key"": ""xml"", ""visible"": true } ] }");
 
             Panel panel = Render(2, config);
 
             var table = (TableLayoutPanel)panel.Controls.Find("ContenedorPanel_2", false).Single();
             Assert.Equal(2, table.ColumnCount);
-            Assert.Equal(new[] { 60f, 100f, 40f, 100f }, table.ColumnStyles.Cast<ColumnStyle>().Select(c => c.Width));
-            Assert.Equal(2, table.Controls.Count);
-            foreach (Control column in table.Controls)
-            {
-                Assert.Equal("EKU9003173C9", Valor(column, "Ctrl_2_RFC emisor"));
-                Assert.Equal("XAXX010101000", Valor(column, "Ctrl_2_RFC receptor"));
-            }
+            Assert.Equal(new[] { 60f, 40f }, table.ColumnStyles.Cast<ColumnStyle>().Select(c => c.Width));
+            Control emisor = table.Controls[0], receptor = table.Controls[1];
+            // Each column shows its own containers' fields, side by side, under its title when Etiqueta says so.
+            Assert.Equal("EKU9003173C9", Valor(emisor, "Ctrl_5_RFC emisor"));
+            Assert.Equal("601", Valor(emisor, "Ctrl_5_Régimen"));
+            Assert.Empty(emisor.Controls.Find("Ctrl_6_RFC receptor", true));
+            Assert.Equal("XAXX010101000", Valor(receptor, "Ctrl_6_RFC receptor"));
+            var columnas = emisor.Controls.OfType<TableLayoutPanel>().Single();
+            Assert.Equal(new[] { 70f, 30f }, columnas.ColumnStyles.Cast<ColumnStyle>().Select(c => c.Width));
+            Assert.Equal(new[] { 0, 1 }, columnas.Controls.Cast<Control>().Select(c => columnas.GetColumn(c)));
+            Assert.Equal("   Emisor", emisor.Controls.OfType<TextBox>().Single().Text);
+            Assert.Empty(receptor.Controls.OfType<TextBox>());
         }
 
         [Fact]
@@ -184,7 +191,7 @@ namespace Tests
             List<string[]> percepciones = Rows(Render(3, Grids), 31);
             Assert.Equal(new[] { "P001", "SUE", "Sueldo", "$10,000.00", "$0.00", "$10,000.00" }, percepciones[0]);
             Assert.Equal(new[] { "P019", "HEX", "Horas extra", "$1,000.00", "$1,000.00", "$2,000.00" }, percepciones[1]);
-            Assert.Equal(new[] { "OP002 ", "OPS ", "Subsidio para el empleo ", "", "", "$500.00" }, percepciones.Last());
+            Assert.Equal(new[] { "OP002", "OPS", "Subsidio para el empleo", "", "", "$500.00" }, percepciones.Last());
 
             Assert.Equal(new[] { new[] { "$35,000.00", "5", "$24,000.00" } }, Rows(Render(4, Grids), 41));
             Assert.Equal(new[] { new[] { "D002", "ISR", "1500.00", "$1,500.00" }, new[] { "D001", "IMSS", "300.00", "$300.00" } }, Rows(Render(5, Grids), 51));
@@ -200,9 +207,12 @@ namespace Tests
             List<string[]> rows = Rows(Render(8, Grids), 81);
 
             Assert.Equal(new[] { "AAAA0000-0000-0000-0000-000000000001", "1", "$1,160.00", "$1,000.00", "002", "Tasa", "0.160000", "$160.00", "001", "$100.00" }, rows[0]);
-            Assert.Equal(new[] { "AAAA0000-0000-0000-0000-000000000002", "2", "$1,160.00", "$500.00", "002", "Tasa", "0.160000", "$80.00", "002", "$106.67" }, rows[1]);
-            Assert.Equal(new[] { "", "", "", "$500.00", "003", "Tasa", "0.080000", "$40.00", "", "" }, rows[2]);
-            Assert.Equal(3, rows.Count);
+            // A document without taxes, then one whose taxes come after it and one with a withholding alone.
+            Assert.Equal(new[] { "AAAA0000-0000-0000-0000-000000000003", "1", "$300.00", "", "", "", "", "", "", "" }, rows[1]);
+            Assert.Equal(new[] { "AAAA0000-0000-0000-0000-000000000002", "2", "$1,160.00", "$500.00", "002", "Tasa", "0.160000", "$80.00", "002", "$106.67" }, rows[2]);
+            Assert.Equal(new[] { "", "", "", "$500.00", "003", "Tasa", "0.080000", "$40.00", "", "" }, rows[3]);
+            Assert.Equal(new[] { "AAAA0000-0000-0000-0000-000000000004", "1", "$200.00", "", "", "", "", "", "001", "$20.00" }, rows[4]);
+            Assert.Equal(5, rows.Count);
         }
 
         [Fact]

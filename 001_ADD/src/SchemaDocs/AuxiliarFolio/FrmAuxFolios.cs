@@ -279,10 +279,13 @@ namespace ADD.SchemaDocs.AuxiliarFolio
             {
                 // Mono's shell execute finds xdg-open but then gives up (Mono 6.8), so the desktop's
                 // association is asked for directly.
-                Process.Start("xdg-open", "\"" + aFilePath + "\"");
+                Process.Start("xdg-open", "\"" + aFilePath + "\"")?.Dispose();
                 return;
             }
-            new Process { StartInfo = { FileName = aFilePath } }.Start();
+            using (Process visor = new Process { StartInfo = { FileName = aFilePath } })
+            {
+                visor.Start();
+            }
         }
 
         protected override void Dispose(bool disposing)

@@ -41,11 +41,9 @@ namespace ADD.SchemaDocs.Config
 
         public void LoadConfig(Stream configStream)
         {
-            // Encoding.Default is the system ANSI code page on .NET Framework, though a byte order
-            // mark in the stream still takes precedence. UTF-8 text without a BOM that has
-            // accented characters can decode wrongly. The reader is not disposed, so the caller
-            // keeps ownership of the stream.
-            StreamReader lector = new StreamReader(configStream, Encoding.Default);
+            // The text is read as UTF-8, though a byte order mark in the stream still takes
+            // precedence. The reader is not disposed, so the caller keeps ownership of the stream.
+            StreamReader lector = new StreamReader(configStream, Encoding.UTF8);
             // A parse failure throws here and leaves the previous ContentConfig in place.
             _contentConfig = JsonConvert.DeserializeObject<SchemaConfig>(lector.ReadToEnd());
 

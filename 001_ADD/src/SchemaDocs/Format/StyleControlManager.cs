@@ -42,15 +42,15 @@ namespace ADD.SchemaDocs.Format
                 // segment switches its style on.
                 if (split[3].Contains("Bold"))
                 {
-                    fuenteTextBox = new Font(fuenteTextBox, fuenteTextBox.Style ^ FontStyle.Bold);
+                    using (Font anterior = fuenteTextBox) fuenteTextBox = new Font(anterior, anterior.Style ^ FontStyle.Bold);
                 }
                 if (split[3].Contains("Italic"))
                 {
-                    fuenteTextBox = new Font(fuenteTextBox, fuenteTextBox.Style ^ FontStyle.Italic);
+                    using (Font anterior = fuenteTextBox) fuenteTextBox = new Font(anterior, anterior.Style ^ FontStyle.Italic);
                 }
                 if (split[3].Contains("Underline"))
                 {
-                    fuenteTextBox = new Font(fuenteTextBox, fuenteTextBox.Style ^ FontStyle.Underline);
+                    using (Font anterior = fuenteTextBox) fuenteTextBox = new Font(anterior, anterior.Style ^ FontStyle.Underline);
                 }
 
                 textBox.BackColor = largeColorTextBox;
@@ -61,7 +61,7 @@ namespace ADD.SchemaDocs.Format
 
                 if (split[5].All(char.IsDigit))
                 {
-                    textBox.Text.PadLeft(int.Parse(split[5].Remove(0, 6)));
+                    textBox.Text = textBox.Text.PadLeft(int.Parse(split[5].Remove(0, 6)));
                 }
                 else
                 {
@@ -176,18 +176,18 @@ namespace ADD.SchemaDocs.Format
 
                 if (split[3].Contains("Bold"))
                 {
-                    fuenteCelda = new Font(fuenteCelda, fuenteCelda.Style ^ FontStyle.Bold);
+                    using (Font anterior = fuenteCelda) fuenteCelda = new Font(anterior, anterior.Style ^ FontStyle.Bold);
                 }
                 if (split[3].Contains("Italic"))
                 {
-                    fuenteCelda = new Font(fuenteCelda, fuenteCelda.Style ^ FontStyle.Italic);
+                    using (Font anterior = fuenteCelda) fuenteCelda = new Font(anterior, anterior.Style ^ FontStyle.Italic);
                 }
                 if (split[3].Contains("Underline"))
                 {
-                    fuenteCelda = new Font(fuenteCelda, fuenteCelda.Style ^ FontStyle.Underline);
+                    using (Font anterior = fuenteCelda) fuenteCelda = new Font(anterior, anterior.Style ^ FontStyle.Underline);
                 }
 
-                columnStyle.BackColor = Color.FromArgb(214, 234, 248);
+                columnStyle.BackColor = Color.FromArgb(red, green, blue);
                 columnStyle.Font = fuenteCelda;
                 // The byte casts wrap instead of throwing. For example, 300 becomes 44.
                 columnStyle.ForeColor = Color.FromArgb((byte)int.Parse(estiloLetra[0].Remove(0, 6)),

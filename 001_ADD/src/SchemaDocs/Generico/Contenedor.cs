@@ -59,8 +59,8 @@ namespace ADD.SchemaDocs.Generico
                     // fields, so .Rows would throw; every container here needs at least one.
                     float totalElementosGrupo = maxFilasVContenedor.Where(o => o.Id == item.ID).FirstOrDefault().Rows;
                     row = AddTableRow(contenedorPrincipal, totalElementos, totalElementosGrupo);
-                    // The row index returned by AddTableRow is used as Orden - 1, so unique Orden
-                    // values are expected to run 1, 2, 3 in order.
+                    // The row index returned by AddTableRow picks this container again: it is the
+                    // row-th of the containers whose Orden is unique.
                     ConfigureVContainers(contenedorPrincipal, row, schemaConfig);
                 }
             }
@@ -121,9 +121,9 @@ namespace ADD.SchemaDocs.Generico
 
         public static void ConfigureVContainers(TableLayoutPanel contenedor, int rowIndex, SchemaConfig schemaConfig)
         {
-            // The container for a row is found by Orden = rowIndex + 1; if none exists, vcont is
-            // null and reading its ID throws.
-            SchemaVContenedores vcont = schemaConfig.VContenedor.Where(o => o.Orden == rowIndex + 1).FirstOrDefault();
+            // The container for a row is the rowIndex-th of those whose Orden is unique, in the order
+            // the rows were added; containers that share an Orden take no row.
+            SchemaVContenedores vcont = schemaConfig.VContenedor.Where(o => schemaConfig.VContenedor.Count(c => c.Orden == o.Orden) == 1).ElementAt(rowIndex);
             Panel panel = new Panel()
             {
                 Name = "VC" + vcont.ID,
@@ -166,12 +166,10 @@ namespace ADD.SchemaDocs.Generico
 
         private static int AddTableCol(TableLayoutPanel contenedor, float withCol)
         {
-            // Increments RowCount and returns it, although a column is being added; callers get a
-            // row count, not a column index.
-            int row = contenedor.RowCount++;
+            // Adds a column style only; the caller sets the column count. The new style's index is
+            // returned.
             ColumnStyle cs = new ColumnStyle(SizeType.Percent, withCol);
-            contenedor.ColumnStyles.Add(cs);
-            return row;
+            return contenedor.ColumnStyles.Add(cs);
         }
 
         public static Panel CreateVContainer(int containerOrder, SchemaConfig schemaConfig, List<KeyValuePair<string, string>> values, List<KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>>> dataGrid, string docType = "", Metadatos metadatos = null, ADD.DocsViewer.XmlData.Factura33.Conceptos conceptosXML33 = null)
@@ -221,8 +219,9 @@ namespace ADD.SchemaDocs.Generico
                     if (s.Titulo.Contains(_removeLines) == false)
                     {
                         tituloDocumento = s.Titulo;
-                        // The styled title box is created but not placed in any container.
-                        StyleControlManager.ApplyStyleTextBox(new TextBox()
+                        // The styled title box is placed above the column's fields when Etiqueta
+                        // says so.
+                        TextBox txtTitulo = StyleControlManager.ApplyStyleTextBox(new TextBox()
                         {
                             BorderStyle = BorderStyle.None,
                             Text = _textIdent + s.Titulo,
@@ -231,10 +230,9 @@ namespace ADD.SchemaDocs.Generico
                             ReadOnly = true
                         }, s.Estilo);
 
-                        // Children are matched on the container's Orden here, while the
-                        // single-container branch matches on its ID; the configuration has to keep
-                        // the two consistent for nested fields to show.
-                        var hContenedores = schemaConfig.HContenedor.Where(p => p.PadreID == s.Orden).ToList();
+                        // Children are matched on the container's ID, as in the single-container
+                        // branch, so each column shows its own fields.
+                        var hContenedores = schemaConfig.HContenedor.Where(p => p.PadreID == s.ID).ToList();
                         if (!hContenedores.ToList().Where(g => g.Tipo.Contains("grid")).Any())
                         {
                             TableLayoutPanel tlpsub = new TableLayoutPanel();
@@ -250,9 +248,7 @@ namespace ADD.SchemaDocs.Generico
                             hContenedores.ForEach(f =>
                             {
                                 ColumnStyle cs2 = new ColumnStyle(SizeType.Percent, f.Tamano);
-                                // Column styles for the nested containers are added to the outer
-                                // table, not to tlpsub.
-                                tlp.ColumnStyles.Add(cs2);
+                                tlpsub.ColumnStyles.Add(cs2);
 
                                 Panel subPanel = new Panel()
                                 {
@@ -356,10 +352,15 @@ namespace ADD.SchemaDocs.Generico
 
                                 tlpsub = StyleControlManager.ApplyStyleContainer(tlpsub, s.Estilo);
 
-                                tlpsub.Controls.Add(subPanel, subCurrentCol, 1);
+                                tlpsub.Controls.Add(subPanel, subCurrentCol++, 1);
                             });
 
                             panel.Controls.Add(tlpsub);
+                        }
+
+                        if (s.Etiqueta.ToLower().Equals("true"))
+                        {
+                            panel.Controls.Add(txtTitulo);
                         }
 
                         tlp = StyleControlManager.ApplyStyleContainer(tlp, s.Estilo);
@@ -533,10 +534,7 @@ namespace ADD.SchemaDocs.Generico
 
                                             if (string.IsNullOrEmpty(attPattr[0]) == false)
                                             {
-                                                // The whole "catalog@format" string is passed to the
-                                                // catalog lookup here, not just the catalog part
-                                                // before the @.
-                                                value = value + " " + ADD.DTO.CatalogoDocs.CatalogDataManager.GetData(atr.Value, value);
+                                                value = value + " " + ADD.DTO.CatalogoDocs.CatalogDataManager.GetData(attPattr[0], value);
                                             }
 
                                             valoresDoc.Add(value);
@@ -929,20 +927,27 @@ namespace ADD.SchemaDocs.Generico
                                 }
 
                                 var translados = dataGrid.Where(p => p.Key.Equals("TrasladosDR.TrasladoDR"));
-                                if (translados != null && translados.Any())
+                                int grupoTraslados = getGrupoDocumento(values, "TrasladosDR.", idRow);
+                                if (translados != null && translados.Any() && grupoTraslados < 0)
+                                {
+                                    // A document without transfers leaves their slots blank, so its
+                                    // withholdings stay under their own columns.
+                                    valoresDoc.AddRange(new string[5]);
+                                }
+                                else if (translados != null && translados.Any())
                                 {
                                     // Transfer slots are filled by exact key, in the order Base,
                                     // Impuesto, TipoFactor, TasaOCuota, Importe. The array is
-                                    // shared by every traslado in the document, so a key that is
-                                    // missing from a later group keeps the earlier value.
+                                    // cleared for every traslado, so a key that is missing from a
+                                    // later one stays blank.
                                     string[] transData = new string[5];
                                     i = 0;
-                                    // The idRow-th transfer group belongs to the idRow-th related
-                                    // document; if there are fewer groups than documents,
-                                    // ElementAt throws.
-                                    percep = translados.ElementAt(idRow);
+                                    // The transfer group is the one that follows this related
+                                    // document's IdDocumento in the document.
+                                    percep = translados.ElementAt(grupoTraslados);
                                     foreach (var traslado in percep.Value.GroupBy(g => g.Row))
                                     {
+                                        Array.Clear(transData, 0, transData.Length);
                                         for (int count = 0; count < traslado.Count(); count++)
                                         {
                                             var valorTr = traslado.ElementAt(count);
@@ -987,15 +992,17 @@ namespace ADD.SchemaDocs.Generico
                                 }
                                 //Retenciones
                                 var retenciones = dataGrid.Where(p => p.Key.Equals("RetencionesDR.RetencionDR"));
-                                if (retenciones != null && retenciones.Any())
+                                int grupoRetenciones = getGrupoDocumento(values, "RetencionesDR.", idRow);
+                                if (retenciones != null && retenciones.Any() && grupoRetenciones >= 0)
                                 {
                                     string[] retData = new string[2];
                                     i = 0;
-                                    // Withholding groups are paired with documents by position, in
-                                    // the same way as transfers.
-                                    percep = retenciones.ElementAt(idRow);
+                                    // Withholding groups are found for their document in the same
+                                    // way as transfers.
+                                    percep = retenciones.ElementAt(grupoRetenciones);
                                     foreach (var ret in percep.Value.GroupBy(g => g.Row))
                                     {
+                                        Array.Clear(retData, 0, retData.Length);
                                         for (int count = 0; count < ret.Count(); count++)
                                         {
                                             var valorTr = ret.ElementAt(count);
@@ -1121,8 +1128,11 @@ namespace ADD.SchemaDocs.Generico
                                         }
                                         celdas.Add(value);
                                     }
-                                    else if (findValor.Contains("DoctoRelacionado."))
+                                    else if (valoresDoc.Count <= atribs.Keys.TakeWhile(k => k != atr.Key).Count())
                                     {
+                                        // A missing value gets a blank cell, unless the extra cell of an
+                                        // earlier value already stands in its column, so later values keep
+                                        // their headers.
                                         valoresDoc.Add("");
                                         prefix.Add("");
                                     }
@@ -1210,8 +1220,11 @@ namespace ADD.SchemaDocs.Generico
                                         }
                                         celdas.Add(value);
                                     }
-                                    else if (findValor.Contains("DoctoRelacionado."))
+                                    else if (valoresDoc.Count <= atribs.Keys.TakeWhile(k => k != atr.Key).Count())
                                     {
+                                        // A missing value gets a blank cell, unless the extra cell of an
+                                        // earlier value already stands in its column, so later values keep
+                                        // their headers.
                                         valoresDoc.Add("");
                                         prefix.Add("");
                                     }
@@ -1390,11 +1403,10 @@ namespace ADD.SchemaDocs.Generico
                                         if (values2.Any())
                                         {
                                             string value = values2.First().Value; ;
-                                            if (string.IsNullOrEmpty(atr.Value) == false)
+                                            string[] attribs = atr.Value.Split('@');
+                                            if (string.IsNullOrEmpty(attribs[0]) == false)
                                             {
-                                                // The full "catalog@format" string is used as the
-                                                // catalog key here.
-                                                value = value + " " + ADD.DTO.CatalogoDocs.CatalogDataManager.GetData(atr.Value, value);
+                                                value = value + " " + ADD.DTO.CatalogoDocs.CatalogDataManager.GetData(attribs[0], value);
                                             }
 
                                             if (findValor.Equals("TipoOtroPago"))
@@ -1811,7 +1823,10 @@ namespace ADD.SchemaDocs.Generico
 
                     // The title is added after the table; docked Top and added last, it sits above
                     // the Fill-docked table.
-                    panelResult.Controls.Add(txtTitulo);
+                    if (config.Etiqueta.ToLower().Equals("true"))
+                    {
+                        panelResult.Controls.Add(txtTitulo);
+                    }
                 }
             }
             // The outer panel's style is taken from the first container with this Orden; there
@@ -1843,6 +1858,35 @@ namespace ADD.SchemaDocs.Generico
             into res
                                     where res.Id == idVContainer
                                     select res).FirstOrDefault().Rows);
+        }
+
+        /// <summary>
+        /// Index, among the grid entries of one payment tax group, of the group of the idRow-th
+        /// related document, or -1 when that document has none. The values keep document order: a
+        /// group belongs to the IdDocumento before it, and each document has at most one.
+        /// </summary>
+        private static int getGrupoDocumento(List<KeyValuePair<string, string>> values, string grupo, int idRow)
+        {
+            int documento = -1;
+            int ultimo = -1;
+            int grupos = 0;
+            foreach (var v in values)
+            {
+                if (v.Key.Equals("Pago.DoctoRelacionado.IdDocumento"))
+                {
+                    documento++;
+                }
+                else if (v.Key.StartsWith(grupo) && ultimo != documento)
+                {
+                    if (documento == idRow)
+                    {
+                        return grupos;
+                    }
+                    ultimo = documento;
+                    grupos++;
+                }
+            }
+            return -1;
         }
 
         /// <summary>
