@@ -59,7 +59,7 @@ namespace SdkHojaElectronica
 				addConexion (new Conexion (stringConexion, this));
 			}
 
-			Conexion resultado = (Conexion) conexiones.First.Value;
+			Conexion resultado = conexiones.First.Value;
 			conexiones.RemoveFirst ();
 			Console.WriteLine("Obteniendo conexion (quedan " + conexiones.Count + " )");
 
@@ -77,7 +77,7 @@ namespace SdkHojaElectronica
 		{
 			while (conexiones.Count > 0) {
 				try {
-					Conexion conexion = (Conexion) conexiones.First.Value;
+					Conexion conexion = conexiones.First.Value;
 					conexiones.RemoveFirst ();
 					Console.WriteLine ("Cerrando conexion");
 					conexion.getSQLConexion ().Close ();
@@ -180,7 +180,7 @@ namespace SdkHojaElectronica
             {
                 int TAMANO_BUFFER = Int32.Parse(reader["tamano"].ToString());
                 byte[] buffer = new byte[TAMANO_BUFFER];
-                long bytesDisponibles = this.reader.GetBytes(reader.GetOrdinal(aNombreColumna), 0, buffer, 0, TAMANO_BUFFER); 
+                this.reader.GetBytes(reader.GetOrdinal(aNombreColumna), 0, buffer, 0, TAMANO_BUFFER); 
                 return buffer;
             }
             catch (Exception)
@@ -213,8 +213,8 @@ namespace SdkHojaElectronica
 	
 		public static ResultSet crear(SqlDataReader aReader)
 		{
-			ResultSet resultado = new ResultSetImpl ();
-			((ResultSetImpl)resultado).reader = aReader;
+			ResultSetImpl resultado = new ResultSetImpl ();
+			resultado.reader = aReader;
 			return resultado;
 		}
 	
@@ -437,10 +437,10 @@ namespace SdkHojaElectronica
 		public FrmAvance(string aTitulo)
 		{
 			InitializeComponent();
-			FormClosing += new FormClosingEventHandler(Form1_FormClosing);
+			FormClosing += new FormClosingEventHandler(FrmAvance_FormClosing);
 			this.Text = aTitulo;
 		}
-		private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+		private void FrmAvance_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			gTerminado = true;
 		}

@@ -30,7 +30,7 @@ namespace SdkHojaElectronica
     private object gWrap = 1;
     private object gFormat = false;
     private object gReplaceText = "";
-    private object gReplaceAll = (object)WdReplace.wdReplaceAll;
+    private object gReplaceAll = WdReplace.wdReplaceAll;
     private object gMatchKashida = false;
     private object gMatchDiacritics = false;
     private object gMatchAlefHamza = false;
@@ -485,11 +485,9 @@ namespace SdkHojaElectronica
       if (gDicCatalogos != null)
       {
         // Filtrar el catálogo para dejar sólo los campos a comparar
-        lDatFiltradosDic = null;
         // The catalog is narrowed to the table and column pairs that the template actually uses,
         // so the per-value lookups search a smaller table.
         lDatFiltradosDic = gDicCatalogos.Select(aFiltro);
-        lDatDicNuevo = null;
         lDatDicNuevo = gDicCatalogos.Clone();
 
         foreach (DataRow lFila in lDatFiltradosDic)
@@ -519,7 +517,6 @@ namespace SdkHojaElectronica
             for (int i = 0; i < lDatos.FieldCount; i++)
             {
               lNomColSistema = lDatos.GetName(i);
-              lEti = null;
               lEti = aEtiquetas.Find(lEtiBusca => lEtiBusca.Etiqueta_Usuario.ToUpper() == "<" + lNomColSistema.ToUpper() + ">");
               if (lEti != null)
               {
@@ -534,7 +531,6 @@ namespace SdkHojaElectronica
                   lDatFiltradosDic = gDicCatalogos.Select("(Tabla='" + (lEti.TablaDetalle != "" ? lEti.TablaDetalle : lEti.TablaMaestro) + "') AND (CampoBDD='" + ExtraeCampoClave(lEti.Campo_BDD) + "') AND (Clave='" + lEti.Valor_BDD.Replace("'", "''") + "')");
                   if (lDatFiltradosDic != null && lDatFiltradosDic.Length > 0)
                   {
-                    lDatFila = null;
                     lDatFila = lDatFiltradosDic[0];
                     lEti.Valor_BDD = lDatFila["Descripcion"] as String;
                   }
