@@ -215,9 +215,9 @@ namespace ADD.DocsViewer.XmlData
         /// <param name="treeView">TreeView con las etiquetas del XML.</param>
         private static void CallRecursive(TreeView treeView)
         {
-            foreach (var node in treeView.Nodes)
+            foreach (TreeNode node in treeView.Nodes)
             {
-                AddNodeRecursive((TreeNode) node);
+                AddNodeRecursive(node);
             }
         }
 
@@ -281,8 +281,8 @@ namespace ADD.DocsViewer.XmlData
                         idx = 0;
                     }
 
-                    var startIdx = nodeGrid.Parent.Text.Length;
-                    string tagParent = nodeGrid.Parent.Text.Substring(idx, startIdx - idx);
+                    var parentEndIdx = nodeGrid.Parent.Text.Length;
+                    string tagParent = nodeGrid.Parent.Text.Substring(idx, parentEndIdx - idx);
 
                     var idy = nodeGrid.Text.IndexOf(':');
                     var endIdx = nodeGrid.Text.Length;
@@ -326,8 +326,8 @@ namespace ADD.DocsViewer.XmlData
                                 idx = 0;
                             }
 
-                            var startIdx = tn.Parent.Text.Length;
-                            string tagParent = tn.Parent.Text.Substring(idx, startIdx - idx);
+                            var parentEndIdx = tn.Parent.Text.Length;
+                            string tagParent = tn.Parent.Text.Substring(idx, parentEndIdx - idx);
 
                             var idy = tn.Text.IndexOf(':');
                             if (idy < 0)
@@ -509,7 +509,7 @@ namespace ADD.DocsViewer.XmlData
                                                 var tasaOCuota = listRetencion
                                                     .Where(l => l.Item1.Equals("TasaOCuota"))
                                                     .FirstOrDefault();
-                                                var importeTraslado = listRetencion
+                                                var importeRetencion = listRetencion
                                                     .Where(l => l.Item1.Equals("Importe"))
                                                     .FirstOrDefault();
 
@@ -521,9 +521,9 @@ namespace ADD.DocsViewer.XmlData
                                                         tipoFactor == null ? "" : tipoFactor.Item2,
                                                     TasaOCuota =
                                                         tasaOCuota == null ? "" : tasaOCuota.Item2,
-                                                    Importe = importeTraslado == null
+                                                    Importe = importeRetencion == null
                                                         ? ""
-                                                        : importeTraslado.Item2
+                                                        : importeRetencion.Item2
                                                 };
 
                                                 concepto.LRetenciones.Add(retencion);

@@ -38,7 +38,7 @@ namespace ADD.DocsViewer.XmlData.Factura33
         /// </summary>
         public string Impuesto
         {
-            // The code code is kept as plain text and is not checked against any list of valid
+            // The tax code is kept as plain text and is not checked against any list of valid
             // values.
             get { return _impuesto; }
             set { _impuesto = value; }
