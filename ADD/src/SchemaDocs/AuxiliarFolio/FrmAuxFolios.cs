@@ -91,7 +91,6 @@ namespace ADD.SchemaDocs.AuxiliarFolio
             foreach (TreeNode node in treeNode.Nodes)
             {
                 int cantidadNodoAtributosComprobante = 1;
-                DateTime time;
                 List<Tuple<string, string>> nodoCols = node.Tag as List<Tuple<string, string>>;
                 // A poliza with no comprobantes still gets one row, with its comprobante columns
                 // empty.
@@ -120,10 +119,9 @@ namespace ADD.SchemaDocs.AuxiliarFolio
                     {
                         // Fecha must be present and parseable, since an empty value makes
                         // Convert.ToDateTime throw.
-                        time = Convert.ToDateTime(this.GetValueCollection(nodoCols, "Fecha"));
-                        string str5 = time.ToString("dd/MMM/yyyy");
                         this.gridDatos.Rows.Add(new object[] {
-                            this.GetValueCollection(nodoCols, "NumUnIdenPol"), str5, 
+                            this.GetValueCollection(nodoCols, "NumUnIdenPol"),
+                            Convert.ToDateTime(this.GetValueCollection(nodoCols, "Fecha")).ToString("dd/MMM/yyyy"),
                             this.GetValueCollection(collection, "UUID_CFDI"),
                             this.GetValueCollection(collection, "RFC"), 
                             this.getImporteFormat(double.Parse(string.IsNullOrEmpty(montoTotal) ? "0.0" : montoTotal)),
@@ -157,7 +155,7 @@ namespace ADD.SchemaDocs.AuxiliarFolio
         /// </summary>
         private string getImporteFormat(double valor)
         {
-            string str = string.Format(CultureInfo.InvariantCulture, "{0:0,0.00}", new object[] { valor });
+            string str = string.Format(CultureInfo.InvariantCulture, "{0:0,0.00}", valor);
             if (str == "00.00")
             {
                 return "0.00";
@@ -175,7 +173,7 @@ namespace ADD.SchemaDocs.AuxiliarFolio
         /// </summary>
         private string getTipoCambioFormat(double valor)
         {
-            string str = string.Format(CultureInfo.InvariantCulture, "{0:0,0.0000}", new object[] { valor });
+            string str = string.Format(CultureInfo.InvariantCulture, "{0:0,0.0000}", valor);
             if (str == "00.0000")
             {
                 return "1.0000";

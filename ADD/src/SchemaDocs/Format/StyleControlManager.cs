@@ -18,13 +18,12 @@ namespace ADD.SchemaDocs.Format
         {
             if (!string.IsNullOrEmpty(styleControl))
             {
-                TextBox textBox = control;
                 string[] split = styleControl.Split('.');
                 string[] color = split[0].Split('|');
                 // A first part shorter than six characters makes Remove throw. A component outside
                 // 0 to 255 makes FromArgb throw.
-                Color largeColorTextBox = Color.FromArgb(int.Parse(color[0].Remove(0, 6)),
-                                                         int.Parse(color[1]), int.Parse(color[2]));
+                Color colorFondo = Color.FromArgb(int.Parse(color[0].Remove(0, 6)),
+                                                  int.Parse(color[1]), int.Parse(color[2]));
 
                 string borderStyleTextBox = split[1].Remove(0, 6);
                 // Any text after the prefix turns the border on, whatever it says. Only an empty
@@ -32,10 +31,10 @@ namespace ADD.SchemaDocs.Format
                 BorderStyle bordeTipoTextBox = borderStyleTextBox.Length > 0 ? BorderStyle.FixedSingle : BorderStyle.None;
 
 
-                string[] colorForeColor = split[2].Split('|');
+                string[] fuente = split[2].Split('|');
                 // int.Parse and float.Parse use the current culture. The size cannot contain '.',
                 // because that character already separates the segments.
-                Font fuenteTextBox = new Font(colorForeColor[0].Remove(0, 6), float.Parse(colorForeColor[1]));
+                Font fuenteTextBox = new Font(fuente[0].Remove(0, 6), float.Parse(fuente[1]));
                 string[] styleForeColor = split[4].Split('|');
 
                 // XOR toggles each flag. The base font here is regular, so each word found in the
@@ -53,15 +52,15 @@ namespace ADD.SchemaDocs.Format
                     using (Font anterior = fuenteTextBox) fuenteTextBox = new Font(anterior, anterior.Style ^ FontStyle.Underline);
                 }
 
-                textBox.BackColor = largeColorTextBox;
-                textBox.BorderStyle = bordeTipoTextBox;
-                textBox.Font = fuenteTextBox;
-                textBox.ForeColor = Color.FromArgb(int.Parse(styleForeColor[0].Remove(0, 6)),
+                control.BackColor = colorFondo;
+                control.BorderStyle = bordeTipoTextBox;
+                control.Font = fuenteTextBox;
+                control.ForeColor = Color.FromArgb(int.Parse(styleForeColor[0].Remove(0, 6)),
                                                    int.Parse(styleForeColor[1]), int.Parse(styleForeColor[2]));
 
                 if (split[5].All(char.IsDigit))
                 {
-                    textBox.Text = textBox.Text.PadLeft(int.Parse(split[5].Remove(0, 6)));
+                    control.Text = control.Text.PadLeft(int.Parse(split[5].Remove(0, 6)));
                 }
                 else
                 {
@@ -69,18 +68,18 @@ namespace ADD.SchemaDocs.Format
                     // and Center beats Left.
                     if (split[5].Contains("Left"))
                     {
-                        textBox.TextAlign = HorizontalAlignment.Left;
+                        control.TextAlign = HorizontalAlignment.Left;
                     }
                     if (split[5].Contains("Center"))
                     {
-                        textBox.TextAlign = HorizontalAlignment.Center;
+                        control.TextAlign = HorizontalAlignment.Center;
                     }
                     if (split[5].Contains("Right"))
                     {
-                        textBox.TextAlign = HorizontalAlignment.Right;
+                        control.TextAlign = HorizontalAlignment.Right;
                     }
                 }
-                return textBox;
+                return control;
             }
             else
             {
@@ -100,18 +99,17 @@ namespace ADD.SchemaDocs.Format
         {
             if (!String.IsNullOrEmpty(styleControl))
             {
-                Panel panel = control;
                 String[] split = styleControl.Split('.');
                 String[] color = split[0].Split('|');
-                Color largeColorTextBox = Color.FromArgb(int.Parse(color[0].Remove(0, 6)),
-                                                         int.Parse(color[1]), int.Parse(color[2]));
+                Color colorFondo = Color.FromArgb(int.Parse(color[0].Remove(0, 6)),
+                                                  int.Parse(color[1]), int.Parse(color[2]));
 
                 String bordeStylePanel = split[1].Remove(0, 6);
-                BorderStyle bordeTipoTextBox = bordeStylePanel.Length > 0 ? BorderStyle.FixedSingle : BorderStyle.None;
+                BorderStyle bordeTipo = bordeStylePanel.Length > 0 ? BorderStyle.FixedSingle : BorderStyle.None;
 
-                panel.BackColor = largeColorTextBox;
-                panel.BorderStyle = bordeTipoTextBox;
-                return panel;
+                control.BackColor = colorFondo;
+                control.BorderStyle = bordeTipo;
+                return control;
             }
             else
             {
@@ -129,18 +127,17 @@ namespace ADD.SchemaDocs.Format
         {
             if (!String.IsNullOrEmpty(styleControl))
             {
-                TableLayoutPanel panel = control;
                 String[] split = styleControl.Split('.');
                 String[] color = split[0].Split('|');
-                Color largeColorTextBox = Color.FromArgb(int.Parse(color[0].Remove(0, 6)),
-                                                         int.Parse(color[1]), int.Parse(color[2]));
+                Color colorFondo = Color.FromArgb(int.Parse(color[0].Remove(0, 6)),
+                                                  int.Parse(color[1]), int.Parse(color[2]));
 
-                String borderStyleTextBox = split[1].Remove(0, 6);
-                BorderStyle bordeTipoTextBox = borderStyleTextBox.Length > 0 ? BorderStyle.FixedSingle : BorderStyle.None;
+                String bordeStyleContainer = split[1].Remove(0, 6);
+                BorderStyle bordeTipo = bordeStyleContainer.Length > 0 ? BorderStyle.FixedSingle : BorderStyle.None;
 
-                panel.BackColor = largeColorTextBox;
-                panel.BorderStyle = bordeTipoTextBox;
-                return panel;
+                control.BackColor = colorFondo;
+                control.BorderStyle = bordeTipo;
+                return control;
             }
             else
             {
@@ -168,11 +165,11 @@ namespace ADD.SchemaDocs.Format
 
                 String estilobordeCelda = split[1].Remove(0, 6);
 
-                String[] colorForeColor = split[2].Split('|');
+                String[] fuente = split[2].Split('|');
                 // The cell font starts bold, so a Bold flag in the style text clears it through
                 // the XOR.
-                Font fuenteCelda = new Font(colorForeColor[0].Remove(0, 6), float.Parse(colorForeColor[1]), FontStyle.Bold, GraphicsUnit.Point, 0);
-                String[] estiloLetra = split[4].Split('|');
+                Font fuenteCelda = new Font(fuente[0].Remove(0, 6), float.Parse(fuente[1]), FontStyle.Bold, GraphicsUnit.Point, 0);
+                String[] colorLetra = split[4].Split('|');
 
                 if (split[3].Contains("Bold"))
                 {
@@ -190,8 +187,8 @@ namespace ADD.SchemaDocs.Format
                 columnStyle.BackColor = Color.FromArgb(red, green, blue);
                 columnStyle.Font = fuenteCelda;
                 // The byte casts wrap instead of throwing. For example, 300 becomes 44.
-                columnStyle.ForeColor = Color.FromArgb((byte)int.Parse(estiloLetra[0].Remove(0, 6)),
-                                                       (byte)int.Parse(estiloLetra[1]), (byte)int.Parse(estiloLetra[2]));
+                columnStyle.ForeColor = Color.FromArgb((byte)int.Parse(colorLetra[0].Remove(0, 6)),
+                                                       (byte)int.Parse(colorLetra[1]), (byte)int.Parse(colorLetra[2]));
 
                 // Alignment text made only of digits leaves the alignment unset.
                 if (!split[5].All(char.IsDigit))
