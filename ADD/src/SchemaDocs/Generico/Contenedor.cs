@@ -41,7 +41,7 @@ namespace ADD.SchemaDocs.Generico
             // this sets its share of the height.
             var maxFilasVContenedor = (from cont in schemaConfig.Datos
                                                               .GroupBy(c => c.PadreId)
-                                                              .Select(grp => new { Key = grp.Key, Datos = float.Parse(grp.Count().ToString()) })
+                                                              .Select(grp => new { Key = grp.Key, Datos = grp.Count() })
                                                               .ToList()
                                                               join hcon in schemaConfig.HContenedor on cont.Key equals hcon.ID
                                                               select new { PadreID = hcon.PadreID, Datos = cont.Datos }
@@ -158,10 +158,9 @@ namespace ADD.SchemaDocs.Generico
         /// </summary>
         private static int AddTableRow(TableLayoutPanel contenedor, int rowIndex)
         {
-            int row = rowIndex;
             RowStyle rs = new RowStyle(SizeType.Percent, 100);
             contenedor.RowStyles.Add(rs);
-            return row;
+            return rowIndex;
         }
 
         private static int AddTableCol(TableLayoutPanel contenedor, float withCol)
@@ -233,7 +232,7 @@ namespace ADD.SchemaDocs.Generico
                         // Children are matched on the container's ID, as in the single-container
                         // branch, so each column shows its own fields.
                         var hContenedores = schemaConfig.HContenedor.Where(p => p.PadreID == s.ID).ToList();
-                        if (!hContenedores.ToList().Where(g => g.Tipo.Contains("grid")).Any())
+                        if (!hContenedores.Where(g => g.Tipo.Contains("grid")).Any())
                         {
                             TableLayoutPanel tlpsub = new TableLayoutPanel();
                             tlpsub.BackColor = Color.Transparent;
@@ -390,7 +389,7 @@ namespace ADD.SchemaDocs.Generico
 
                 var hContenedores = schemaConfig.HContenedor.Where(c => c.PadreID == config.ID).ToList();
 
-                if (hContenedores.ToList().Where(g => g.Tipo.Contains("grid")).Any())
+                if (hContenedores.Where(g => g.Tipo.Contains("grid")).Any())
                 {
                     TableLayoutPanel tlp = new TableLayoutPanel();
                     tlp.Name = $"ContenedorPanel_{containerOrder}";
@@ -457,7 +456,7 @@ namespace ADD.SchemaDocs.Generico
 
                             if (f.Tamano > 0)
                             {
-                                dcol.FillWeight = float.Parse(f.Tamano.ToString());
+                                dcol.FillWeight = f.Tamano;
                             }
                             else
                             {
@@ -509,11 +508,11 @@ namespace ADD.SchemaDocs.Generico
                             var arrPercepciones = dataGrid.Where(p => p.Key.Equals("Percepciones.Percepcion"));
                             if (arrPercepciones.Any())
                             {
-                                KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> percep = arrPercepciones.First();
-                                foreach (var item in percep.Value.Where(p => p.Key.Contains("Percepciones.SeparacionIndemnizacion")).GroupBy(g => g.Row))
+                                KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> grupoDatos = arrPercepciones.First();
+                                foreach (var item in grupoDatos.Value.Where(p => p.Key.Contains("Percepciones.SeparacionIndemnizacion")).GroupBy(g => g.Row))
                                 {
-                                    percep = arrPercepciones.First();
-                                    var dataRow = percep.Value.Where(u => u.Row == item.Key);
+                                    grupoDatos = arrPercepciones.First();
+                                    var dataRow = grupoDatos.Value.Where(u => u.Row == item.Key);
 
                                     foreach (KeyValuePair<string, string> atr in atribs)
                                     {
@@ -571,8 +570,8 @@ namespace ADD.SchemaDocs.Generico
                                 var tipoRelacion = valorTipoRelacion.Value;
                                 List<ADD.DocsViewer.XmlData.DataMapGridValue> datos = new List<ADD.DocsViewer.XmlData.DataMapGridValue>();
 
-                                KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> percep = rels.ElementAt(items);
-                                datos = percep.Value;
+                                KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> grupoDatos = rels.ElementAt(items);
+                                datos = grupoDatos.Value;
 
                                 if (datos.Any())
                                 {
@@ -580,7 +579,7 @@ namespace ADD.SchemaDocs.Generico
                                     {
                                         foreach (KeyValuePair<string, string> atr in atribs)
                                         {
-                                            string at = atr.Key.Split('.').ToList().Last();
+                                            string at = atr.Key.Split('.').Last();
                                             string dt = string.Empty;
 
                                             if (at.Equals("TipoRelacion"))
@@ -619,7 +618,6 @@ namespace ADD.SchemaDocs.Generico
                             List<string> prefix = new List<string>();
                             List<List<string>> subPartida = new List<List<string>>();
                             valoresDoc = new List<string>();
-                            valoresDoc.Clear();
                             int i = 0;
                             foreach (ADD.DocsViewer.XmlData.Factura33.Concepto concepto in conceptosXML33.LConceptos)
                             {
@@ -842,21 +840,20 @@ namespace ADD.SchemaDocs.Generico
                             List<string> prefix = new List<string>();
                             List<List<string>> subPartida = new List<List<string>>();
                             valoresDoc = new List<string>();
-                            valoresDoc.Clear();
 
                             // Only the first matching data group is read; rows are grouped by
                             // their Row number, one grid row per document.
-                            KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> percep = gridValues.First();
+                            KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> grupoDatos = gridValues.First();
 
-                            var datos = (from g in percep.Value
+                            var datos = (from g in grupoDatos.Value
                                          group g by g.Row);
 
                             int i = 0;
                             int idRow = 0;
                             foreach (var item in datos)
                             {
-                                percep = gridValues.First();
-                                var dataRow = percep.Value.Where(u => u.Row == item.Key);
+                                grupoDatos = gridValues.First();
+                                var dataRow = grupoDatos.Value.Where(u => u.Row == item.Key);
 
                                 foreach (KeyValuePair<string, string> atr in atribs)
                                 {
@@ -906,13 +903,12 @@ namespace ADD.SchemaDocs.Generico
                                         if (findValor.Equals("Percepcion.ImporteExento"))
                                         {
                                             values2 = dataRow.Where(l => l.Key.Contains("Percepcion.ImporteGravado"));
-                                            string value2 = values2.First().Value.Replace("\n", " ");
+                                            string gravado = values2.First().Value.Replace("\n", " ");
 
-                                            double totalPercepcion = double.Parse(value);
-                                            double importeTotal = double.Parse(value2);
-                                            string attrib2 = "moneda";
-                                            double valor = totalPercepcion + importeTotal;
-                                            string svalue = formatValue(attrib2, valor.ToString());
+                                            double importeExento = double.Parse(value);
+                                            double importeGravado = double.Parse(gravado);
+                                            double valor = importeExento + importeGravado;
+                                            string svalue = formatValue("moneda", valor.ToString());
 
                                             valoresDoc.Add(svalue);
                                             prefix.Add("");
@@ -944,8 +940,8 @@ namespace ADD.SchemaDocs.Generico
                                     i = 0;
                                     // The transfer group is the one that follows this related
                                     // document's IdDocumento in the document.
-                                    percep = translados.ElementAt(grupoTraslados);
-                                    foreach (var traslado in percep.Value.GroupBy(g => g.Row))
+                                    grupoDatos = translados.ElementAt(grupoTraslados);
+                                    foreach (var traslado in grupoDatos.Value.GroupBy(g => g.Row))
                                     {
                                         Array.Clear(transData, 0, transData.Length);
                                         for (int count = 0; count < traslado.Count(); count++)
@@ -999,8 +995,8 @@ namespace ADD.SchemaDocs.Generico
                                     i = 0;
                                     // Withholding groups are found for their document in the same
                                     // way as transfers.
-                                    percep = retenciones.ElementAt(grupoRetenciones);
-                                    foreach (var ret in percep.Value.GroupBy(g => g.Row))
+                                    grupoDatos = retenciones.ElementAt(grupoRetenciones);
+                                    foreach (var ret in grupoDatos.Value.GroupBy(g => g.Row))
                                     {
                                         Array.Clear(retData, 0, retData.Length);
                                         for (int count = 0; count < ret.Count(); count++)
@@ -1064,19 +1060,18 @@ namespace ADD.SchemaDocs.Generico
                             List<string> prefix = new List<string>();
                             List<List<string>> subPartida = new List<List<string>>();
                             valoresDoc = new List<string>();
-                            valoresDoc.Clear();
 
-                            KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> percep = gridValues.First();
+                            KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> grupoDatos = gridValues.First();
 
-                            var datos = (from g in percep.Value
+                            var datos = (from g in grupoDatos.Value
                                          group g by g.Row);
 
                             int i = 0;
                             int idRow = 0;
                             foreach (var item in datos)
                             {
-                                percep = gridValues.First();
-                                var dataRow = percep.Value.Where(u => u.Row == item.Key);
+                                grupoDatos = gridValues.First();
+                                var dataRow = grupoDatos.Value.Where(u => u.Row == item.Key);
 
                                 foreach (KeyValuePair<string, string> atr in atribs)
                                 {
@@ -1115,13 +1110,12 @@ namespace ADD.SchemaDocs.Generico
                                         if (findValor.Equals("Percepcion.ImporteExento"))
                                         {
                                             values2 = dataRow.Where(l => l.Key.Contains("Percepcion.ImporteGravado"));
-                                            string value2 = values2.First().Value.Replace("\n", " ");
+                                            string gravado = values2.First().Value.Replace("\n", " ");
 
-                                            double totalPercepcion = double.Parse(value);
-                                            double importeTotal = double.Parse(value2);
-                                            string attrib2 = "moneda";
-                                            double valor = totalPercepcion + importeTotal;
-                                            string svalue = formatValue(attrib2, valor.ToString());
+                                            double importeExento = double.Parse(value);
+                                            double importeGravado = double.Parse(gravado);
+                                            double valor = importeExento + importeGravado;
+                                            string svalue = formatValue("moneda", valor.ToString());
 
                                             valoresDoc.Add(svalue);
                                             prefix.Add("");
@@ -1159,19 +1153,18 @@ namespace ADD.SchemaDocs.Generico
                             List<string> prefix = new List<string>();
                             List<List<string>> subPartida = new List<List<string>>();
                             valoresDoc = new List<string>();
-                            valoresDoc.Clear();
 
-                            KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> percep = gridValues.First();
+                            KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> grupoDatos = gridValues.First();
 
-                            var datos = (from g in percep.Value
+                            var datos = (from g in grupoDatos.Value
                                          group g by g.Row);
 
                             int i = 0;
                             int idRow = 0;
                             foreach (var item in datos)
                             {
-                                percep = gridValues.First();
-                                var dataRow = percep.Value.Where(u => u.Row == item.Key);
+                                grupoDatos = gridValues.First();
+                                var dataRow = grupoDatos.Value.Where(u => u.Row == item.Key);
 
                                 foreach (KeyValuePair<string, string> atr in atribs)
                                 {
@@ -1250,19 +1243,18 @@ namespace ADD.SchemaDocs.Generico
                             List<string> prefix = new List<string>();
                             List<List<string>> subPartida = new List<List<string>>();
                             valoresDoc = new List<string>();
-                            valoresDoc.Clear();
 
-                            KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> percep = gridValues.First();
+                            KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> grupoDatos = gridValues.First();
 
-                            var datos = (from g in percep.Value
+                            var datos = (from g in grupoDatos.Value
                                          group g by g.Row);
 
                             int i = 0;
                             int idRow = 0;
                             foreach (var item in datos)
                             {
-                                percep = gridValues.First();
-                                var dataRow = percep.Value.Where(u => u.Row == item.Key);
+                                grupoDatos = gridValues.First();
+                                var dataRow = grupoDatos.Value.Where(u => u.Row == item.Key);
 
                                 foreach (KeyValuePair<string, string> atr in atribs)
                                 {
@@ -1314,19 +1306,18 @@ namespace ADD.SchemaDocs.Generico
                             List<string> prefix = new List<string>();
                             List<List<string>> subPartida = new List<List<string>>();
                             valoresDoc = new List<string>();
-                            valoresDoc.Clear();
 
-                            KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> percep = gridValues.First();
+                            KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> grupoDatos = gridValues.First();
 
-                            var datos = (from g in percep.Value
+                            var datos = (from g in grupoDatos.Value
                                          group g by g.Row);
 
                             int i = 0;
                             int idRow = 0;
                             foreach (var item in datos)
                             {
-                                percep = gridValues.First();
-                                var dataRow = percep.Value.Where(u => u.Row == item.Key);
+                                grupoDatos = gridValues.First();
+                                var dataRow = grupoDatos.Value.Where(u => u.Row == item.Key);
 
                                 foreach (KeyValuePair<string, string> atr in atribs)
                                 {
@@ -1445,11 +1436,11 @@ namespace ADD.SchemaDocs.Generico
                         {
                             if (docType.Equals("CFDI") == false || conceptosXML33 != null || tituloDocumento.Equals("Conceptos"))
                             {
-                                KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> percep = gridValues.First();
-                                foreach (var item in percep.Value.GroupBy(g => g.Row))
+                                KeyValuePair<string, List<ADD.DocsViewer.XmlData.DataMapGridValue>> grupoDatos = gridValues.First();
+                                foreach (var item in grupoDatos.Value.GroupBy(g => g.Row))
                                 {
-                                    percep = gridValues.First();
-                                    var dataRow = percep.Value.Where(u => u.Row == item.Key);
+                                    grupoDatos = gridValues.First();
+                                    var dataRow = grupoDatos.Value.Where(u => u.Row == item.Key);
 
                                     foreach (KeyValuePair<string, string> atr in atribs)
                                     {
@@ -1485,13 +1476,12 @@ namespace ADD.SchemaDocs.Generico
                                             if (findValor.Equals("Percepcion.ImporteExento"))
                                             {
                                                 values2 = dataRow.Where(l => l.Key.Contains("Percepcion.ImporteGravado"));
-                                                string value2 = values2.First().Value.Replace("\n", " ");
+                                                string gravado = values2.First().Value.Replace("\n", " ");
 
-                                                double totalPercepcion = double.Parse(value);
-                                                double importeTotal = double.Parse(value2);
-                                                string attrib2 = "moneda";
-                                                double valor = totalPercepcion + importeTotal;
-                                                string svalue = formatValue(attrib2, valor.ToString());
+                                                double importeExento = double.Parse(value);
+                                                double importeGravado = double.Parse(gravado);
+                                                double valor = importeExento + importeGravado;
+                                                string svalue = formatValue("moneda", valor.ToString());
 
                                                 valoresDoc.Add(svalue);
                                             }
@@ -1844,11 +1834,9 @@ namespace ADD.SchemaDocs.Generico
         /// </summary>
         private static int TotalControls(int idVContainer, SchemaConfig schemaConfig)
         {
-            // The count goes through a float and a string and back to an int, so the culture plays
-            // no part in whole numbers.
-            return Convert.ToInt32((from cont in schemaConfig.Datos
+            return (from cont in schemaConfig.Datos
                                             .GroupBy(c => c.PadreId)
-                                            .Select(grp => new { Key = grp.Key, Datos = float.Parse(grp.Count().ToString()) })
+                                            .Select(grp => new { Key = grp.Key, Datos = grp.Count() })
                                             .ToList()
                                     join hcon in schemaConfig.HContenedor on cont.Key equals hcon.ID
                                     select new { PadreID = hcon.PadreID, Datos = cont.Datos }
@@ -1857,7 +1845,7 @@ namespace ADD.SchemaDocs.Generico
                                     select new { Id = g.Key, Rows = g.Max(row => row.Datos) }
             into res
                                     where res.Id == idVContainer
-                                    select res).FirstOrDefault().Rows);
+                                    select res).FirstOrDefault().Rows;
         }
 
         /// <summary>
