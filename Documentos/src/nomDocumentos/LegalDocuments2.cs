@@ -48,22 +48,22 @@ namespace nomDocumentos
 
                 ApiService apiService = new ApiService();
                 // Blocks the COM caller's thread until the remote service answers.
-                UpToDateChecker UtdResult = apiService.IsUpToDate(inputData).GetAwaiter().GetResult();
+                UpToDateChecker utdResult = apiService.IsUpToDate(inputData).GetAwaiter().GetResult();
 
-                if (UtdResult.Error)
+                if (utdResult.Error)
                 {
                     outputData.Errores = true;
-                    outputData.MensajeError = UtdResult.Errors.Title;
+                    outputData.MensajeError = utdResult.Errors.Title;
                 }
-                else if (UtdResult.Documents?.Any() == true)
+                else if (utdResult.Documents?.Any() == true)
                 {
                     // ExecuteSignDocuments builds a new OutputData, so the counts must be assigned
                     // after it returns.
                     outputData = ExecuteSignDocuments(JsonConvert.SerializeObject(inputData));
-                    outputData.Documentos = UtdResult.Documents.Count();
+                    outputData.Documentos = utdResult.Documents.Count();
                     // Required counts only documents flagged Required, so it is never larger than
                     // Documentos.
-                    outputData.Requeridos = UtdResult.Documents.Count(d => d.Required);
+                    outputData.Requeridos = utdResult.Documents.Count(d => d.Required);
                 }
 
             }
@@ -104,16 +104,16 @@ namespace nomDocumentos
             }
 
             ApiService apiService = new ApiService();
-            UpToDateChecker UtdResult = apiService.IsUpToDate(inputData).GetAwaiter().GetResult();
+            UpToDateChecker utdResult = apiService.IsUpToDate(inputData).GetAwaiter().GetResult();
 
-            if (UtdResult.Error)
+            if (utdResult.Error)
             {
                 outputData.Errores = true;
-                outputData.MensajeError = UtdResult.Errors.Title;
+                outputData.MensajeError = utdResult.Errors.Title;
             }
-            else if (UtdResult.Documents?.Any() == true)
+            else if (utdResult.Documents?.Any() == true)
             {
-                outputData.Documentos = UtdResult.Documents.Count();
+                outputData.Documentos = utdResult.Documents.Count();
             }
 
             return JsonConvert.SerializeObject(outputData);
